@@ -1,0 +1,18 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Holds references for one brush option in the UI; the lock overlay is optional.
+/// </summary>
+public class BrushButton : MonoBehaviour {
+
+    public Button button;
+    public RawImage image;
+    public GameObject lockObject;
+    public Text timeText;
+    public void SetLocked(bool value)
+    {
+        if (lockObject)
+            lockObject.SetActive(value);
+    }
+}

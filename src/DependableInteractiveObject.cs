@@ -1,0 +1,26 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+/// <summary>
+/// An interactive object that also keeps a list of thumbs that depend on its state.
+/// </summary>
+public abstract class DependableInteractiveObject : InteractiveObject {
+
+    protected List<DependedInteractiveThumb> dependedObjects = new List<DependedInteractiveThumb>();
+
+    /// <summary>
+    /// Returns true when the thumb was already attached, the opposite of AttachThumb in
+    /// InteractiveObject.
+    /// </summary>
+    public virtual bool AttachDependedThumb(DependedInteractiveThumb thumb)
+    {
+        bool contaains = dependedObjects.Contains(thumb);
+        if (!contaains)
+            dependedObjects.Add(thumb);
+        return contaains;
+    }
+    public virtual bool DetachDependedThumb(DependedInteractiveThumb thumb)
+    {
+        return dependedObjects.Remove(thumb);
+    }
+}
