@@ -33,5 +33,94 @@ public static class Program
                 Console.WriteLine(string.Format("  {0:F2}s bulb {1}", Time.time, lit ? "on" : "off"));
             }
         }
+
+        Effects();
+    }
+
+    static void Effects()
+    {
+        Console.WriteLine("== Siren");
+        GameObject police = new GameObject("PoliceCar");
+        police.SetActive(false);
+        police.AddComponent<MeshRenderer>();
+        Blinker siren = police.AddComponent<Blinker>();
+        siren.light = new GameObject("Beacon").AddComponent<Light>();
+        siren.blinkOn = new Material("BeaconOn");
+        siren.blinkOff = new Material("BeaconOff");
+        siren.sirenClip = new AudioClip("siren");
+        siren.interval = 0.25f;
+        siren.lightIntensity = 2f;
+        siren.enabled = false;
+        police.SetActive(true);
+        siren.SetActive(true);
+        Console.WriteLine("SetActive(true): siren playing " + police.GetComponent<AudioSource>().isPlaying);
+        for (int i = 0; i < 3; i++)
+        {
+            Host.RunSeconds(0.26f);
+            Console.WriteLine(string.Format("  {0:F2}s material {1}, light {2}", Time.time, police.GetComponent<Renderer>().material.name, siren.light.intensity));
+        }
+        for (int i = 0; i < 2; i++)
+        {
+            siren.OnOff();
+            Console.WriteLine("OnOff: siren playing " + police.GetComponent<AudioSource>().isPlaying);
+        }
+
+        Console.WriteLine("== Mirrored camera");
+        GameObject mirror = new GameObject("MirrorCamera");
+        mirror.AddComponent<CameraInverter>();
+        mirror.AddComponent<CullingWatch>();
+        Camera mirrorCamera = mirror.GetComponent<Camera>();
+        Console.WriteLine("projection x scale before: " + mirrorCamera.projectionMatrix[0, 0].ToString("F3"));
+        Host.Run(1);
+        Console.WriteLine("projection x scale after: " + mirrorCamera.projectionMatrix[0, 0].ToString("F3") + ", culling inverted after render " + GL.invertCulling);
+        mirror.SetActive(false);
+
+        Console.WriteLine("== Car colour");
+        Material paint = new Material("CarPaint");
+        CarColorChanger[] bodies = new CarColorChanger[2];
+        for (int i = 0; i < 2; i++)
+        {
+            GameObject body = new GameObject("Body" + i);
+            body.SetActive(false);
+            bodies[i] = body.AddComponent<CarColorChanger>();
+            body.GetComponent<MeshRenderer>().sharedMaterial = paint;
+            body.SetActive(true);
+        }
+        bodies[0].SetColor(Color.red);
+        foreach (CarColorChanger body in bodies)
+            Console.WriteLine(body.name + ": " + body.GetComponent<MeshRenderer>().material.color);
+
+        Console.WriteLine("== Checkpoint");
+        GameObject track = new GameObject("Track");
+        track.AddComponent<Track>();
+        Checkpoint checkpoint = new GameObject("Checkpoint").AddComponent<Checkpoint>();
+        checkpoint.transform.SetParent(track.transform);
+        checkpoint.gameObject.AddComponent<SphereCollider>().isTrigger = true;
+        GameObject driver = new GameObject("Driver") { tag = "Player" };
+        driver.AddComponent<SphereCollider>();
+        for (int x = 6; x >= -6; x -= 3)
+        {
+            driver.transform.position = new Vector3(x, 0, 0);
+            Host.Run(1);
+            Console.WriteLine(string.Format("  driver at x={0}: checkpoint triggered {1}, active {2}", x, checkpoint.isTriggered, checkpoint.gameObject.activeSelf));
+        }
+    }
+}
+
+/// <summary>The track the checkpoints report to.</summary>
+public class Track : MonoBehaviour
+{
+    void CheckpointTriggered()
+    {
+        Console.WriteLine("Track: CheckpointTriggered");
+    }
+}
+
+/// <summary>Prints the culling state while the mirrored camera renders.</summary>
+public class CullingWatch : MonoBehaviour
+{
+    void OnPreRender()
+    {
+        Console.WriteLine("culling inverted during render " + GL.invertCulling);
     }
 }

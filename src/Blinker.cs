@@ -63,13 +63,12 @@ public class Blinker : MonoBehaviour
             Stop();
     }
     /// <summary>
-    /// Sets the component's enabled flag, but which of Play or Stop runs is chosen by the separate
-    /// enable field that OnOff toggles.
+    /// Sets the component's enabled flag and plays or stops the siren to match it.
     /// </summary>
     public void SetActive(bool enabled)
     {
         this.enabled = enabled;
-        if (enable)
+        if (enabled)
             Play();
         else
             Stop();
