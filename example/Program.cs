@@ -35,6 +35,26 @@ public static class Program
         }
 
         Effects();
+        Share();
+    }
+
+    static void Share()
+    {
+        Console.WriteLine("== Share");
+        string screenshot = System.IO.Path.Combine(Application.persistentDataPath, "screenshot.png");
+        System.IO.File.Delete(screenshot);
+        Application.logMessageReceived += (text, stack, type) =>
+        {
+            if (text.StartsWith("[activity]"))
+                Console.WriteLine("screenshot existed when the activity started: " + System.IO.File.Exists(screenshot));
+        };
+        GameObject shareButton = new GameObject("ShareButton", typeof(RectTransform));
+        NativeShare share = shareButton.AddComponent<NativeShare>();
+        UnityEngine.UI.Button button = shareButton.AddComponent<UnityEngine.UI.Button>();
+        button.onClick.AddListener(share.Share);
+        button.Click();
+        Console.WriteLine("share clicked; the frame ends");
+        Host.Run(1);
     }
 
     static void Effects()

@@ -18,8 +18,8 @@ public class NativeShare : MonoBehaviour
         // On Android a bare file name given to CaptureScreenshot is written under
         // persistentDataPath, which is the path built here.
         string imageFilePath = Application.persistentDataPath + "/" + SCREENSHOT_FILE_NAME;
-        Application.CaptureScreenshot(SCREENSHOT_FILE_NAME);
-        Share(shareText, imageFilePath, AdsSettingsV2.Instance.AppMarketURL, Application.productName, chooserTitle);
+        StartCoroutine(MakeScreenShot(SCREENSHOT_FILE_NAME, () =>
+            Share(shareText, imageFilePath, AdsSettingsV2.Instance.AppMarketURL, Application.productName, chooserTitle)));
     }
 
     public void Share(string shareText, string imagePath, string url, string subject = "", string chooserTitle = "Share")
@@ -33,6 +33,7 @@ public class NativeShare : MonoBehaviour
 
         intent.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_STREAM"), uri);
         intent.Call<AndroidJavaObject>("setType", "image/png");
+        intent.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_SUBJECT"), subject);
 
         // The store link goes on its own line after the share text.
         string message = shareText + "\n" + url;
