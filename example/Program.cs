@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using UnityEngine;
 
 /// <summary>
@@ -36,6 +37,42 @@ public static class Program
 
         Effects();
         Share();
+        Matchmaking();
+    }
+
+    static void Matchmaking()
+    {
+        Console.WriteLine("== Matchmaking");
+        MatchmakingScreen screen = new GameObject("MatchmakingScreen").AddComponent<MatchmakingScreen>();
+        screen.Play();
+        Host.Run(4);
+        PhotonPlayerHolder me = PhotonMatchmaker.Player;
+        me.Car = "muscle";
+        me.CarColor = 2;
+        me.Nickname = "Ann";
+        me.CarNumber = "42";
+        me.TuningState = "#3366FF" + new string(' ', 300);
+        me.Save();
+        me = PhotonMatchmaker.Player;
+        Console.WriteLine(string.Format("Player: car {0}, colour {1}, nickname {2}, number {3}, tuning state {4} characters in {5} parts",
+            me.Car, me.CarColor, me.Nickname, me.CarNumber, me.TuningState.Length, PhotonNetwork.player.customProperties.Keys.Count(k => k.ToString().StartsWith("tuning_state_part"))));
+        PrintRoom();
+        PhotonPlayer bob = PhotonCloud.NewPlayer("Bob");
+        PhotonCloud.Join(bob, PhotonNetwork.room);
+        PhotonCloud.Leave(bob, PhotonNetwork.room);
+        Host.Run(1);
+        Room city = PhotonCloud.CreateRoom(PhotonCloud.NewPlayer("Cid"), null,
+            PhotonMatchmaker.GenerateRoomOptions(RoomType.FREE_RIDE, "0001.City", PhotonMatchmaker.FREE_RIDE_PLAYERS_COUNT), PhotonMatchmaker.Lobby);
+        screen.FreeRide("0001.City");
+        Host.Run(6);
+        Console.WriteLine("joined the waiting room: " + (PhotonNetwork.room == city));
+        PrintRoom();
+    }
+
+    static void PrintRoom()
+    {
+        PhotonRoomHolder room = PhotonMatchmaker.Room;
+        Console.WriteLine(string.Format("Room: type {0}, map {1}, players {2}, full {3}", room.Type, room.Map, room.PhotonRoom.playerCount, room.Full));
     }
 
     static void Share()
@@ -142,5 +179,25 @@ public class CullingWatch : MonoBehaviour
     void OnPreRender()
     {
         Console.WriteLine("culling inverted during render " + GL.invertCulling);
+    }
+}
+
+/// <summary>The matchmaking screen: connects, joins a free ride and prints each matchmaker event.</summary>
+public class MatchmakingScreen : PhotonMatchmakerBehaviour
+{
+    public void Play()
+    {
+        Connect(MultiplayerSettings.Instance.version);
+        JoinFreeRide(PhotonMatchmaker.FREE_RIDE_MAP);
+    }
+
+    public void FreeRide(string map)
+    {
+        JoinFreeRide(map);
+    }
+
+    protected override void OnMatchmakerEvent<T>(MatchmakerEventType e, T arg)
+    {
+        Console.WriteLine("Matchmaker event: " + e + (arg == null ? "" : " " + arg));
     }
 }

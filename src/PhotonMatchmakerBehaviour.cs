@@ -40,7 +40,7 @@ public class PhotonMatchmakerBehaviour : Photon.PunBehaviour
 
     protected virtual void JoinFreeRide(string mapId = PhotonMatchmaker.MAP_PROPERTY_UNDEFINED)
     {
-        JoinRace(RoomType.FREE_RIDE, PhotonMatchmaker.MAP_PROPERTY_UNDEFINED, PhotonMatchmaker.FREE_RIDE_PLAYERS_COUNT);
+        JoinRace(RoomType.FREE_RIDE, mapId, PhotonMatchmaker.FREE_RIDE_PLAYERS_COUNT);
     }
 
     protected virtual void JoinRace(RoomType type, string mapId = PhotonMatchmaker.MAP_PROPERTY_UNDEFINED,

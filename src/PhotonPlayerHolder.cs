@@ -107,7 +107,8 @@ public class PhotonPlayerHolder
     }
 
     /// <summary>
-    /// Sends the car id, the nickname and the tuning-state parts as custom properties.
+    /// Sends the car id, the car colour, the nickname, the car number and the tuning-state parts as
+    /// custom properties.
     /// </summary>
     public PhotonPlayerHolder Save()
     {
@@ -119,7 +120,9 @@ public class PhotonPlayerHolder
     {
         Hashtable props = new Hashtable();
         props.Add(PhotonMatchmaker.PLAYER_CAR_PROPERTY, carId);
+        props.Add(PhotonMatchmaker.PLAYER_CAR_COLOR_PROPERTY, carColorIndex);
         props.Add(PhotonMatchmaker.PLAYER_NICKNAME_PROPERTY, nickname);
+        props.Add(PhotonMatchmaker.PLAYER_CARNUMBER_PROPERTY, carNumber);
         var tunProps = SaveTuningState();
         foreach(var key in tunProps.Keys)
         {
