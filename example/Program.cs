@@ -38,6 +38,47 @@ public static class Program
         Effects();
         Share();
         Matchmaking();
+        GarageScene();
+    }
+
+    static void GarageScene()
+    {
+        Console.WriteLine("== Garage");
+        Garage g = Garage.Build();
+        Host.Run(2);
+        g.WalkTo(new Vector3(0, 1, -1));
+        PrintButtons(g);
+        g.canvas.SetInteractiveUIVisible(true);
+        Host.RunSeconds(0.6f);
+        Console.WriteLine("buttons faded in: canvas alpha " + g.canvas.interactiveUIAlpha + ", door image alpha " + g.ButtonOf("door").GetComponent<UnityEngine.UI.Image>().color.a);
+        foreach (string part in new[] { "door", "boot", "door" })
+        {
+            g.ButtonOf(part).Click();
+            Host.Run(2);
+            Console.WriteLine("clicked " + part + ": its button interactable " + g.ButtonOf(part).interactable);
+            Host.RunSeconds(0.6f);
+            Console.WriteLine(string.Format("  door at {0}, boot at {1}", g.door.transform.localEulerAngles, g.boot.transform.localPosition));
+            PrintButtons(g);
+        }
+        g.canvas.HighlightInteractiveElements();
+        foreach (float wait in new[] { 1f, 6.5f, 1.5f })
+        {
+            Host.RunSeconds(wait);
+            Console.WriteLine(string.Format("  highlight at {0:F1}s: alpha {1}", Time.time, g.canvas.interactiveUIAlpha));
+        }
+        g.WalkTo(new Vector3(0, 1, -20));
+        Host.Run(1);
+        Console.WriteLine("walked away: buttons left " + g.canvas.container.childCount);
+    }
+
+    static void PrintButtons(Garage g)
+    {
+        foreach (Transform shown in g.canvas.container)
+        {
+            UnityEngine.UI.Button b = shown.GetComponent<UnityEngine.UI.Button>();
+            Console.WriteLine(string.Format("  button {0} at {1}, shown {2}, interactable {3}",
+                shown.GetComponent<UnityEngine.UI.Image>().sprite.name, shown.position, shown.gameObject.activeSelf, b.interactable));
+        }
     }
 
     static void Matchmaking()

@@ -9,15 +9,14 @@ public abstract class DependableInteractiveObject : InteractiveObject {
     protected List<DependedInteractiveThumb> dependedObjects = new List<DependedInteractiveThumb>();
 
     /// <summary>
-    /// Returns true when the thumb was already attached, the opposite of AttachThumb in
-    /// InteractiveObject.
+    /// Returns true only when the thumb was newly added, as AttachThumb in InteractiveObject does.
     /// </summary>
     public virtual bool AttachDependedThumb(DependedInteractiveThumb thumb)
     {
         bool contaains = dependedObjects.Contains(thumb);
         if (!contaains)
             dependedObjects.Add(thumb);
-        return contaains;
+        return !contaains;
     }
     public virtual bool DetachDependedThumb(DependedInteractiveThumb thumb)
     {

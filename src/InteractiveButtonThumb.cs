@@ -2,8 +2,7 @@ using UnityEngine;
 using UnityEngine.Events;
 
 /// <summary>
-/// Button thumb without state tracking; AttachedObject_onInteractionStateChanged is never
-/// subscribed here.
+/// Button thumb whose button is disabled while its attached object is animating.
 /// </summary>
 public class InteractiveButtonThumb : InteractiveThumb {
 
@@ -34,6 +33,19 @@ public class InteractiveButtonThumb : InteractiveThumb {
     protected override void OnThumbDestroyed()
     {
         button = null;
+    }
+
+    protected override void OnEnable()
+    {
+        base.OnEnable();
+        if (attachedObject)
+            attachedObject.onInteractionStateChanged += AttachedObject_onInteractionStateChanged;
+    }
+    protected override void OnDisable()
+    {
+        base.OnDisable();
+        if (attachedObject)
+            attachedObject.onInteractionStateChanged -= AttachedObject_onInteractionStateChanged;
     }
 
     public override void OnInteract()

@@ -125,8 +125,6 @@ public class InteractiveCanvas : MonoBehaviour
     IEnumerator SetInteractiveCanvasAlpha(float from, float to, float fadeTime = FADE_TIME)
     {
         float timer = 0f;
-        // The final fraction may fall short of 1, so the alpha can end slightly before the target
-        // value.
         while (timer <= fadeTime)
         {
             interactiveUIAlpha = Mathf.Lerp(from, to, timer / fadeTime);            
@@ -136,6 +134,10 @@ public class InteractiveCanvas : MonoBehaviour
             yield return new WaitForSeconds(Time.deltaTime);
             timer += Time.deltaTime;
         }
+        // The loop's last fraction may fall short of 1, so the fade ends on its target value.
+        interactiveUIAlpha = to;
+        foreach (InteractiveThumb thumb in objects.Keys)
+            thumb.SetAlpha(interactiveUIAlpha);
     }
     Camera GetActiveCamera()
     {

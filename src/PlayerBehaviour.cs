@@ -13,6 +13,11 @@ public class PlayerBehaviour : MonoBehaviour
 
     List<InteractiveThumb> interactiveThumbs = new List<InteractiveThumb>();
 
+    void Awake()
+    {
+        GetComponent<SphereCollider>().radius = radius;
+    }
+
     void OnDisable()
     {
         // Hides everything still in range so no UI is left behind when the player is disabled.

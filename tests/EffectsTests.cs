@@ -103,7 +103,6 @@ public class EffectsTests : SceneTest
     public void ButtonEventForwardsEachClickOnceAfterBeingEnabledTwice()
     {
         ButtonEvent buttonEvent = new GameObject("Button").AddComponent<ButtonEvent>();
-        buttonEvent.onClick = new UnityEngine.Events.UnityEvent();
         int clicks = 0;
         buttonEvent.onClick.AddListener(() => clicks++);
         buttonEvent.enabled = false;
