@@ -39,6 +39,63 @@ public static class Program
         Share();
         Matchmaking();
         GarageScene();
+        NetworkScene();
+    }
+
+    static void NetworkScene()
+    {
+        Console.WriteLine("== Network cars");
+        PhotonNetwork.PrefabPool = new CarPool();
+        new GameObject("RCC Camera").AddComponent<RCC_Camera>().transform.position = new Vector3(0, 3, -10);
+        PhotonView sun = Scene<NetworkSun>("Sun", 1), ferry = Scene<NetworkTransform>("Ferry", 2);
+        GameObject mine = PhotonNetwork.Instantiate(CarPool.CAR, Vector3.zero, Quaternion.identity, 0);
+        PrintCar(mine);
+        PhotonPlayer dan = PhotonCloud.NewPlayer("Dan");
+        PhotonPlayerHolder danHolder = PhotonPlayerHolder.With(dan);
+        danHolder.Nickname = "Dan";
+        danHolder.TuningState = "#FF3300";
+        danHolder.Save();
+        PhotonCloud.Join(dan, PhotonNetwork.room);
+        int danCar = PhotonCloud.Instantiate(dan, CarPool.CAR, new Vector3(10, 0, 0), Quaternion.identity);
+        Host.Run(2);
+        Console.WriteLine("my car sent " + PhotonCloud.Sent(mine.GetComponent<PhotonView>().viewID).Length + " values: position " + mine.transform.position);
+        GameObject remote = PhotonView.Find(danCar).gameObject;
+        PrintCar(remote);
+        Console.WriteLine(string.Format("  body layer {0}, colour {1}, tuning saved {2}, tag \"{3}\" facing the camera {4}",
+            remote.GetComponentInChildren<CarColorChanger>().gameObject.layer, remote.GetComponentInChildren<MeshRenderer>().material.color,
+            PlayerPrefs.HasKey("tuning_state"), remote.GetComponentInChildren<UnityEngine.UI.Text>().text,
+            Vector3.Dot(remote.GetComponentInChildren<BillboardObject>().transform.forward, (new Vector3(0, 3, -10) - remote.transform.position).normalized) > 0.99f));
+        for (int i = 0; i < 5; i++)
+        {
+            PhotonCloud.SendState(danCar, CarPool.State(new Vector3(i < 4 ? 11 + i : 40, 0, 0), new Vector3(5, 0, 0), i > 0, i > 1));
+            Host.Run(1);
+            Console.WriteLine(string.Format("  {0:F2}s remote car at {1}, headlight {2}, engine playing {3}", Time.time, remote.transform.position,
+                remote.GetComponentInChildren<RCC_Light>().targetGameObject.activeSelf, remote.GetComponentInChildren<AudioSource>().isPlaying));
+        }
+        remote.GetComponentInChildren<ProfileHolder>().enabled = false;
+        Console.WriteLine("name tag disabled: billboard shown " + remote.GetComponentInChildren<BillboardObject>(true).gameObject.activeSelf);
+        PhotonCloud.SendState(sun.viewID, new Vector3(50, 30, 0));
+        PhotonCloud.SendState(ferry.viewID, new Vector3(0, 0, 100), new Vector3(0, 90, 0));
+        Host.Run(1);
+        Console.WriteLine("sun from the master client: " + sun.transform.eulerAngles + ", ferry: " + ferry.transform.position + " " + ferry.transform.eulerAngles);
+    }
+
+    static void PrintCar(GameObject car)
+    {
+        Console.WriteLine(string.Format("car {0}: kinematic {1}, controller {2}, gasoline {3}, dashboard {4}, wheel colliders {5}, headlight {6}, cockpit {7}, remote marker {8}, plate {9}",
+            car.name, car.GetComponent<Rigidbody>().isKinematic, car.GetComponent<RCC_CarControllerV3>().enabled, car.GetComponent<Gasoline>().enabled,
+            car.GetComponent<EVP.Dashboard>().enabled, car.GetComponentInChildren<RCC_WheelCollider>().enabled, car.GetComponentInChildren<RCC_Light>().enabled,
+            car.transform.Find("Cockpit").gameObject.activeSelf, car.transform.Find("RemoteMarker").gameObject.activeSelf, car.transform.Find("Plate").gameObject.activeSelf));
+    }
+
+    /// <summary>A scene object whose PhotonView observes the given component.</summary>
+    public static PhotonView Scene<T>(string name, int viewID) where T : Component
+    {
+        GameObject go = new GameObject(name);
+        PhotonView view = go.AddComponent<PhotonView>();
+        view.viewID = viewID;
+        view.ObservedComponents.Add(go.AddComponent<T>());
+        return view;
     }
 
     static void GarageScene()

@@ -206,6 +206,11 @@ public class PhotonView : Photon.MonoBehaviour
         get { return owner == PhotonNetwork.player; }
     }
 
+    public static PhotonView Find(int viewID)
+    {
+        return PhotonNetwork.Views().FirstOrDefault(v => v.viewID == viewID);
+    }
+
     /// <summary>Calls OnPhotonSerializeView on each observed component in order.</summary>
     internal void Serialize(PhotonStream stream)
     {
@@ -495,11 +500,7 @@ public static class PhotonCloud
     /// <summary>Another player's view state; this scene's view reads it on a later frame.</summary>
     public static void SendState(int viewID, params object[] values)
     {
-        PhotonNetwork.Later(() =>
-        {
-            foreach (PhotonView view in PhotonNetwork.Views().Where(v => v.viewID == viewID).ToList())
-                view.Serialize(new PhotonStream(false, values));
-        });
+        PhotonNetwork.Later(() => PhotonView.Find(viewID).Serialize(new PhotonStream(false, values)));
     }
 
     /// <summary>What the local player's view last sent.</summary>
