@@ -80,6 +80,24 @@ public static class Program
         Console.WriteLine("sun from the master client: " + sun.transform.eulerAngles + ", ferry: " + ferry.transform.position + " " + ferry.transform.eulerAngles);
     }
 
+    /// <summary>A police car whose siren starts enabled or not, as set in the inspector.</summary>
+    public static Blinker PoliceCar(bool sirenEnabled)
+    {
+        GameObject police = new GameObject("PoliceCar");
+        police.SetActive(false);
+        police.AddComponent<MeshRenderer>();
+        Blinker siren = police.AddComponent<Blinker>();
+        siren.light = new GameObject("Beacon").AddComponent<Light>();
+        siren.blinkOn = new Material("BeaconOn");
+        siren.blinkOff = new Material("BeaconOff");
+        siren.sirenClip = new AudioClip("siren");
+        siren.interval = 0.25f;
+        siren.lightIntensity = 2f;
+        siren.enabled = sirenEnabled;
+        police.SetActive(true);
+        return siren;
+    }
+
     static void PrintCar(GameObject car)
     {
         Console.WriteLine(string.Format("car {0}: kinematic {1}, controller {2}, gasoline {3}, dashboard {4}, wheel colliders {5}, headlight {6}, cockpit {7}, remote marker {8}, plate {9}",
@@ -195,18 +213,8 @@ public static class Program
     static void Effects()
     {
         Console.WriteLine("== Siren");
-        GameObject police = new GameObject("PoliceCar");
-        police.SetActive(false);
-        police.AddComponent<MeshRenderer>();
-        Blinker siren = police.AddComponent<Blinker>();
-        siren.light = new GameObject("Beacon").AddComponent<Light>();
-        siren.blinkOn = new Material("BeaconOn");
-        siren.blinkOff = new Material("BeaconOff");
-        siren.sirenClip = new AudioClip("siren");
-        siren.interval = 0.25f;
-        siren.lightIntensity = 2f;
-        siren.enabled = false;
-        police.SetActive(true);
+        Blinker siren = PoliceCar(false);
+        GameObject police = siren.gameObject;
         siren.SetActive(true);
         Console.WriteLine("SetActive(true): siren playing " + police.GetComponent<AudioSource>().isPlaying);
         for (int i = 0; i < 3; i++)

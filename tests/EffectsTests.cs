@@ -27,21 +27,6 @@ public class CullingProbe : MonoBehaviour
 
 public class EffectsTests : SceneTest
 {
-    Blinker Siren(bool enabled)
-    {
-        Blinker blinker = Inactive<Blinker>("Police");
-        blinker.gameObject.AddComponent<MeshRenderer>();
-        blinker.light = new GameObject("Beacon").AddComponent<Light>();
-        blinker.blinkOn = new Material("On");
-        blinker.blinkOff = new Material("Off");
-        blinker.sirenClip = new AudioClip("siren");
-        blinker.interval = 0.25f;
-        blinker.lightIntensity = 2f;
-        blinker.enabled = enabled;
-        blinker.gameObject.SetActive(true);
-        return blinker;
-    }
-
     static bool Playing(Blinker blinker)
     {
         AudioSource source = blinker.GetComponent<AudioSource>();
@@ -51,7 +36,7 @@ public class EffectsTests : SceneTest
     [Fact]
     public void SirenFlashesEveryIntervalWithLoopingSound()
     {
-        Blinker blinker = Siren(true);
+        Blinker blinker = Program.PoliceCar(true);
         Renderer body = blinker.GetComponent<Renderer>();
         Assert.True(Playing(blinker));
         Assert.True(blinker.light.enabled);
@@ -67,7 +52,7 @@ public class EffectsTests : SceneTest
     [Fact]
     public void SirenFollowsSetActiveAndOnOff()
     {
-        Blinker blinker = Siren(false);
+        Blinker blinker = Program.PoliceCar(false);
 
         blinker.SetActive(true);
         Assert.True(blinker.enabled);
