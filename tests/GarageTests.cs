@@ -67,6 +67,18 @@ public class GarageTests : SceneTest
     }
 
     [Fact]
+    public void ThumbIsShownOnceHoweverOftenItEnters()
+    {
+        PlayerBehaviour passenger = Inactive<PlayerBehaviour>("Passenger");
+        passenger.radius = 3f;
+        passenger.transform.position = new Vector3(0, 1, -1);
+        passenger.gameObject.SetActive(true);
+        Host.Run(1);
+
+        Assert.Equal(3, g.canvas.container.childCount);
+    }
+
+    [Fact]
     public void ThumbBehindTheCameraIsPlacedOffScreen()
     {
         g.camera.transform.position = new Vector3(0, 1.5f, 5);
