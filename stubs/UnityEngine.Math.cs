@@ -16,7 +16,6 @@ namespace UnityEngine
         }
 
         public static Vector3 zero { get { return new Vector3(0, 0, 0); } }
-        public static Vector3 one { get { return new Vector3(1, 1, 1); } }
         public static Vector3 up { get { return new Vector3(0, 1, 0); } }
         public static Vector3 forward { get { return new Vector3(0, 0, 1); } }
 
@@ -41,11 +40,6 @@ namespace UnityEngine
         public static bool operator !=(Vector3 a, Vector3 b) { return !(a == b); }
 
         public static float Dot(Vector3 a, Vector3 b) { return a.x * b.x + a.y * b.y + a.z * b.z; }
-
-        public static Vector3 Cross(Vector3 a, Vector3 b)
-        {
-            return new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
-        }
 
         public static float Distance(Vector3 a, Vector3 b) { return (a - b).magnitude; }
 
@@ -124,11 +118,6 @@ namespace UnityEngine
         public static Quaternion Inverse(Quaternion q) { return new Quaternion(-q.x, -q.y, -q.z, q.w); }
 
         public static float Dot(Quaternion a, Quaternion b) { return a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w; }
-
-        public static float Angle(Quaternion a, Quaternion b)
-        {
-            return (float)Math.Acos(Math.Min(Math.Abs(Dot(a, b)), 1f)) * 2 * Mathf.Rad2Deg;
-        }
 
         public static bool operator ==(Quaternion a, Quaternion b) { return Math.Abs(Dot(a, b)) > 1 - 1e-6f; }
         public static bool operator !=(Quaternion a, Quaternion b) { return !(a == b); }
@@ -235,9 +224,7 @@ namespace UnityEngine
         public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
         public static float Abs(float f) { return Math.Abs(f); }
         public static int Min(int a, int b) { return Math.Min(a, b); }
-        public static float Min(float a, float b) { return Math.Min(a, b); }
         public static int CeilToInt(float f) { return (int)Math.Ceiling(f); }
-        public static bool Approximately(float a, float b) { return Math.Abs(a - b) < 1e-5f; }
     }
 
     public struct Color
@@ -253,9 +240,7 @@ namespace UnityEngine
         }
 
         public static Color white { get { return new Color(1, 1, 1); } }
-        public static Color black { get { return new Color(0, 0, 0); } }
         public static Color red { get { return new Color(1, 0, 0); } }
-        public static Color blue { get { return new Color(0, 0, 1); } }
 
         public static bool operator ==(Color x, Color y) { return Math.Abs(x.r - y.r) + Math.Abs(x.g - y.g) + Math.Abs(x.b - y.b) + Math.Abs(x.a - y.a) < 1e-4f; }
         public static bool operator !=(Color x, Color y) { return !(x == y); }
@@ -264,7 +249,7 @@ namespace UnityEngine
         public override string ToString() { return string.Format(System.Globalization.CultureInfo.InvariantCulture, "RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a); }
     }
 
-    /// <summary>Parses and writes HTML colour strings (#RRGGBB or #RRGGBBAA).</summary>
+    /// <summary>Parses HTML colour strings (#RRGGBB or #RRGGBBAA).</summary>
     public static class ColorUtility
     {
         public static bool TryParseHtmlString(string htmlString, out Color color)
@@ -277,12 +262,6 @@ namespace UnityEngine
                 v = v << 8 | 0xFF;
             color = new Color((v >> 24) / 255f, (v >> 16 & 0xFF) / 255f, (v >> 8 & 0xFF) / 255f, (v & 0xFF) / 255f);
             return true;
-        }
-
-        public static string ToHtmlStringRGB(Color color)
-        {
-            return string.Format("{0:X2}{1:X2}{2:X2}", (int)Math.Round(Mathf.Clamp01(color.r) * 255),
-                (int)Math.Round(Mathf.Clamp01(color.g) * 255), (int)Math.Round(Mathf.Clamp01(color.b) * 255));
         }
     }
 

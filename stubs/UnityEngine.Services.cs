@@ -31,11 +31,6 @@ namespace UnityEngine
             Write(message, LogType.Log);
         }
 
-        public static void LogWarning(object message)
-        {
-            Write(message, LogType.Warning);
-        }
-
         public static void LogError(object message)
         {
             Write(message, LogType.Error);
@@ -56,14 +51,8 @@ namespace UnityEngine
 
     public static class Screen
     {
-        public static int width { get; private set; } = 1280;
-        public static int height { get; private set; } = 720;
-
-        public static void SetResolution(int width, int height, bool fullscreen)
-        {
-            Screen.width = width;
-            Screen.height = height;
-        }
+        public static int width { get; } = 1280;
+        public static int height { get; } = 720;
     }
 
     public static class Application
@@ -136,11 +125,6 @@ namespace UnityEngine
         static readonly Dictionary<string, object> values = new Dictionary<string, object>();
 
         public static void SetString(string key, string value) { values[key] = value; }
-
-        public static string GetString(string key, string defaultValue = "")
-        {
-            return values.TryGetValue(key, out object v) ? (string)v : defaultValue;
-        }
 
         public static bool HasKey(string key) { return values.ContainsKey(key); }
 
