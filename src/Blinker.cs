@@ -43,6 +43,8 @@ public class Blinker : MonoBehaviour
 
     void Update()
     {
+        if (!enable)
+            return;
         time -= Time.deltaTime;
         if(time <= 0)
         {
@@ -83,12 +85,14 @@ public class Blinker : MonoBehaviour
         audioSource.clip = sirenClip;
         audioSource.loop = true;
         audioSource.Play();
+        enable = true;
     }
     public void Stop()
     {
         if (!audioSource)
             audioSource = gameObject.AddComponent<AudioSource>();
         audioSource.Stop();
+        enable = false;
         rend.material = blinkOff;
         light.intensity = 0;
     }

@@ -41,7 +41,7 @@ public class CarPartThumb : ButtonThumb
         // The sprite swaps at the end of the animation, when IsOpened shows the final state.
         if (!isOnInteraction)
         {
-            if (attachedObject is InteractiveCarPart)
+            if (button && attachedObject is InteractiveCarPart)
                 button.image.sprite = (attachedObject as InteractiveCarPart).IsOpened ? buttonSpriteOpened : buttonSprite;
         }
     }

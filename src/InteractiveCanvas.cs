@@ -48,6 +48,7 @@ public class InteractiveCanvas : MonoBehaviour
     void OnDisable()
     {
         StopAllCoroutines();
+        highlighted = false;
     }
 
     Vector3 position;
@@ -94,6 +95,7 @@ public class InteractiveCanvas : MonoBehaviour
     {
         // Stops any highlight or fade in progress so two fades never fight over the alpha.
         StopAllCoroutines();
+        highlighted = false;
         StartCoroutine(SetInteractiveCanvasAlpha(interactiveUIAlpha, visible ? MAX_ALPHA : MIN_ALPHA, FADE_TIME));
     }
     public void HighlightInteractiveElements()

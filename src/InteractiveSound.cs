@@ -34,9 +34,9 @@ public class InteractiveSound : MonoBehaviour {
     {
         interactive = GetComponent<InteractiveCarPart>();
 
-        // A new AudioSource is added every time this is enabled, so repeated enabling stacks
-        // sources.
-        CreateAudioSource();
+        // The AudioSource is added on the first enable and reused after.
+        if (!source)
+            CreateAudioSource();
         
         // onInteract fires after the state flips, so IsOpened picks the clip for the new state.
         interactive.onInteract.AddListener(OnInteraction);

@@ -148,6 +148,8 @@ public class PhotonPlayerHolder
             part = tuningState.Substring(partSize * i, Mathf.Min(partSize, tuningState.Substring(partSize * i).Length));
             properties.Add(PhotonMatchmaker.PLAYER_TUNING_STATE_PROPERTY + "_part" + i, part);
         }
+        // A null value removes the part after the last, left from a longer earlier state.
+        properties.Add(PhotonMatchmaker.PLAYER_TUNING_STATE_PROPERTY + "_part" + partsCount, null);
 
         return properties;
     }

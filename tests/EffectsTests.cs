@@ -67,6 +67,12 @@ public class EffectsTests : SceneTest
         Assert.True(Playing(blinker));
         blinker.OnOff();
         Assert.False(Playing(blinker));
+
+        blinker.SetActive(true);
+        blinker.OnOff();
+        Host.RunSeconds(0.6f);
+        Assert.False(Playing(blinker));
+        Assert.Equal(0f, blinker.light.intensity);
     }
 
     [Fact]

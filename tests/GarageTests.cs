@@ -46,6 +46,10 @@ public class GarageTests : SceneTest
         g.WalkTo(new Vector3(0, 1, -20));
         Host.Run(1);
         Assert.Equal(0, g.canvas.container.childCount);
+
+        g.door.Interact();
+        Host.RunSeconds(0.6f);
+        Assert.Equal(Quaternion.Euler(0, 70, 0), g.door.transform.localRotation);
     }
 
     [Fact]
@@ -64,6 +68,12 @@ public class GarageTests : SceneTest
         Assert.Equal(0.8f, g.canvas.interactiveUIAlpha);
         Host.RunSeconds(4.2f);
         Assert.Equal(0.01f, g.canvas.interactiveUIAlpha);
+
+        g.canvas.HighlightInteractiveElements();
+        g.canvas.SetInteractiveUIVisible(false);
+        g.canvas.HighlightInteractiveElements();
+        Host.RunSeconds(1f);
+        Assert.Equal(0.8f, g.canvas.interactiveUIAlpha);
     }
 
     [Fact]

@@ -97,5 +97,9 @@ public class MatchmakingTests : SceneTest
         Assert.Equal(tuning, read.TuningState);
         Assert.Equal("c", PhotonNetwork.player.customProperties["tuning_state_part2"]);
         Assert.Null(PhotonNetwork.player.customProperties["tuning_state_part3"]);
+
+        holder.TuningState = "d";
+        holder.Save();
+        Assert.Equal("d", PhotonMatchmaker.Player.TuningState);
     }
 }
