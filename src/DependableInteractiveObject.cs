@@ -13,10 +13,10 @@ public abstract class DependableInteractiveObject : InteractiveObject {
     /// </summary>
     public virtual bool AttachDependedThumb(DependedInteractiveThumb thumb)
     {
-        bool contaains = dependedObjects.Contains(thumb);
-        if (!contaains)
+        bool contains = dependedObjects.Contains(thumb);
+        if (!contains)
             dependedObjects.Add(thumb);
-        return !contaains;
+        return !contains;
     }
     public virtual bool DetachDependedThumb(DependedInteractiveThumb thumb)
     {

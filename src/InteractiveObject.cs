@@ -58,11 +58,11 @@ public abstract class InteractiveObject : MonoBehaviour
 
     public bool AttachThumb(InteractiveThumb thumb)
     {
-        bool contaains = attachedThumbs.Contains(thumb);
-        if (!contaains)
+        bool contains = attachedThumbs.Contains(thumb);
+        if (!contains)
             attachedThumbs.Add(thumb);
         // Returns true only when the thumb was newly added.
-        return !contaains;
+        return !contains;
     }
     public bool DetachThumb(InteractiveThumb thumb)
     {

@@ -8,13 +8,13 @@ public class NetworkCarController : Photon.PunBehaviour
 {
     #region VARIABLES
     const float WHEEL_ROTATION_SPEED = 10;
-    const float CHASIS_ROTATION_SPEED = 4;
-    const float CHASIS_POSITION_CHANGE_SPEED = 4;
+    const float CHASSIS_ROTATION_SPEED = 4;
+    const float CHASSIS_POSITION_CHANGE_SPEED = 4;
     /// <summary>
     /// Snap distance in world units. If the extrapolated target lies farther than this from the
     /// received position, jump to it instead of easing.
     /// </summary>
-    const float DISTANCE_TRESHOLD = 5;
+    const float DISTANCE_THRESHOLD = 5;
 
     Transform selfTransform;
     Rigidbody selfRig;
@@ -77,9 +77,9 @@ public class NetworkCarController : Photon.PunBehaviour
             // Extrapolate the last received position by velocity times the time since it arrived,
             // then ease toward it. Example: at 20 m/s and 0.1 s since the update, the target is 2
             // units ahead.
-            var newPos = Vector3.Lerp(selfTransform.position, selfPos + rigVelocity * (Time.time - updateTime), Time.deltaTime * CHASIS_POSITION_CHANGE_SPEED);
+            var newPos = Vector3.Lerp(selfTransform.position, selfPos + rigVelocity * (Time.time - updateTime), Time.deltaTime * CHASSIS_POSITION_CHANGE_SPEED);
             // The distance is measured from the received position, not from the current one.
-            if (Mathf.Abs((newPos-selfPos).magnitude) > DISTANCE_TRESHOLD)
+            if (Mathf.Abs((newPos-selfPos).magnitude) > DISTANCE_THRESHOLD)
             {
                 selfTransform.position = selfPos;
             }
@@ -87,7 +87,7 @@ public class NetworkCarController : Photon.PunBehaviour
             {
                 selfTransform.position = newPos;
             }
-            selfTransform.rotation = Quaternion.Lerp(selfTransform.rotation, selfRot, Time.deltaTime * CHASIS_ROTATION_SPEED);
+            selfTransform.rotation = Quaternion.Lerp(selfTransform.rotation, selfRot, Time.deltaTime * CHASSIS_ROTATION_SPEED);
 
             // Wheel positions are set directly; only the wheel rotations are smoothed.
             carController.FrontLeftWheelTransform.localPosition = flWheelPos;
