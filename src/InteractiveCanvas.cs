@@ -64,7 +64,7 @@ public class InteractiveCanvas : MonoBehaviour
         if (IsThumbShown(interactive))
             return objects[interactive].gameObject;
 
-        GameObject instance = Instantiate(prefab ? prefab : defaultPrefab, container) as GameObject;
+        GameObject instance = Instantiate(prefab ? prefab : defaultPrefab, container);
         objects.Add(interactive, instance.GetComponent<RectTransform>());
         return instance;
     }

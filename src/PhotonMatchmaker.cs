@@ -45,13 +45,12 @@ public class PhotonMatchmaker
 
     public static RoomOptions GenerateRoomOptions(RoomType type, string map, byte maxPlayers)
     {
-        RoomOptions roomOptions = new RoomOptions()
+        return new RoomOptions()
         {
             customRoomProperties = GenerateRoomProperties(type, map),
             customRoomPropertiesForLobby = new string[2] { ROOM_TYPE_PROPERTY, ROOM_MAP_PROPERTY },
             maxPlayers = maxPlayers
         };
-        return roomOptions;
     }
 
     /// <summary>
@@ -62,9 +61,7 @@ public class PhotonMatchmaker
     {
         get
         {
-            TypedLobby l = new TypedLobby();
-            l.Type = LobbyType.AsyncRandomLobby;
-            return l;
+            return new TypedLobby() { Type = LobbyType.AsyncRandomLobby };
         }
     }
 
